@@ -69,11 +69,11 @@ namespace ImageComparerLib
         {
             if (parentPath == childPath) return true;
 
-            Uri parentUri = new Uri(parentPath);
+            Uri parentUri = new Uri(parentPath, UriKind.RelativeOrAbsolute);
             // Compares each ancestor as a Uri, so equal paths written differently can still match.
             for (DirectoryInfo dir = new DirectoryInfo(childPath).Parent; dir != null; dir = dir.Parent)
             {
-                if (new Uri(dir.FullName) == parentUri)
+                if (new Uri(dir.FullName, UriKind.RelativeOrAbsolute) == parentUri)
                 {
                     return true;
                 }
