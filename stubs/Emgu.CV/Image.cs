@@ -49,8 +49,7 @@ namespace Emgu.CV
         /// </summary>
         public Image<TColor, TDepth> Resize(int width, int height, INTER interpolationType)
         {
-            double[,] source = ToDoubles();
-            int sourceHeight = source.GetLength(0), sourceWidth = source.GetLength(1);
+            int sourceHeight = Data.GetLength(0), sourceWidth = Data.GetLength(1);
             TDepth[,,] result = new TDepth[height, width, 1];
             for (int y = 0; y < height; y++)
             {
@@ -62,8 +61,8 @@ namespace Emgu.CV
                     double sx = Math.Min(Math.Max((x + 0.5) * sourceWidth / width - 0.5, 0), sourceWidth - 1);
                     int x0 = (int)sx, x1 = Math.Min(x0 + 1, sourceWidth - 1);
                     double fx = sx - x0;
-                    double top = source[y0, x0] * (1 - fx) + source[y0, x1] * fx;
-                    double bottom = source[y1, x0] * (1 - fx) + source[y1, x1] * fx;
+                    double top = At(y0, x0) * (1 - fx) + At(y0, x1) * fx;
+                    double bottom = At(y1, x0) * (1 - fx) + At(y1, x1) * fx;
                     result[y, x, 0] = FromDouble(top * (1 - fy) + bottom * fy);
                 }
             }
@@ -77,26 +76,25 @@ namespace Emgu.CV
         /// </summary>
         public Image<TColor, float> MatchTemplate(Image<TColor, TDepth> template, TM_TYPE method)
         {
-            double[,] image = ToDoubles(), templ = template.ToDoubles();
-            int th = templ.GetLength(0), tw = templ.GetLength(1);
-            int rows = image.GetLength(0) - th + 1, cols = image.GetLength(1) - tw + 1;
+            int th = template.Data.GetLength(0), tw = template.Data.GetLength(1);
+            int rows = Data.GetLength(0) - th + 1, cols = Data.GetLength(1) - tw + 1;
             if (rows < 1 || cols < 1)
                 throw new ArgumentException("The template is larger than the image.");
 
-            double templMean = Mean(templ, 0, 0, th, tw);
+            double templMean = template.Mean(0, 0, th, tw);
             float[,,] result = new float[rows, cols, 1];
             for (int y = 0; y < rows; y++)
             {
                 for (int x = 0; x < cols; x++)
                 {
-                    double imageMean = Mean(image, y, x, th, tw);
+                    double imageMean = Mean(y, x, th, tw);
                     double cross = 0, templSquares = 0, imageSquares = 0;
                     for (int ty = 0; ty < th; ty++)
                     {
                         for (int tx = 0; tx < tw; tx++)
                         {
-                            double t = templ[ty, tx] - templMean;
-                            double i = image[y + ty, x + tx] - imageMean;
+                            double t = template.At(ty, tx) - templMean;
+                            double i = At(y + ty, x + tx) - imageMean;
                             cross += t * i;
                             templSquares += t * t;
                             imageSquares += i * i;
@@ -109,22 +107,18 @@ namespace Emgu.CV
             return new Image<TColor, float>(result);
         }
 
-        private static double Mean(double[,] values, int top, int left, int height, int width)
+        private double Mean(int top, int left, int height, int width)
         {
             double sum = 0;
             for (int y = top; y < top + height; y++)
                 for (int x = left; x < left + width; x++)
-                    sum += values[y, x];
+                    sum += At(y, x);
             return sum / (height * width);
         }
 
-        private double[,] ToDoubles()
+        private double At(int y, int x)
         {
-            double[,] values = new double[Data.GetLength(0), Data.GetLength(1)];
-            for (int y = 0; y < values.GetLength(0); y++)
-                for (int x = 0; x < values.GetLength(1); x++)
-                    values[y, x] = Convert.ToDouble(Data[y, x, 0]);
-            return values;
+            return Convert.ToDouble(Data[y, x, 0]);
         }
 
         private static TDepth FromDouble(double value)
