@@ -116,8 +116,8 @@ namespace ImageComparerLib
         {
             byte similarity2 = 0;
             Raw rr = default(Raw);
-            // Iterations run concurrently and write similarity2 and rr without a lock, so the pair
-            // reported is not guaranteed to be the best one.
+            object gate = new object();
+            // Iterations run concurrently, so similarity2 and rr are compared and set under a lock.
             var result = Parallel.For(0, this.temp.Count, (i, loopState) =>
             {
                 Raw modelfileinfo = this.temp[i];
@@ -126,18 +126,20 @@ namespace ImageComparerLib
                 // above 0 counts.
                 if ((IsFullIdentical && s == 100) || (!IsFullIdentical && s > 0))
                 {
-                    if (s > similarity2)
+                    lock (gate)
                     {
-                        rr = modelfileinfo;
-                        similarity2 = s;
+                        if (s > similarity2)
+                        {
+                            rr = modelfileinfo;
+                            similarity2 = s;
+                        }
                     }
-                }
-                // A score above 70 stops further iterations, whether or not it passed the filter
-                // above, so later stored images may never be checked.
-                if (s > 70)
-                {
-                    loopState.Stop();
-                    return;
+                    // An accepted score above 70 stops further iterations.
+                    if (s > 70)
+                    {
+                        loopState.Stop();
+                        return;
+                    }
                 }
             });
             similarity = similarity2;

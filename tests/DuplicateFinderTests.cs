@@ -65,6 +65,19 @@ namespace ImageComparerLib.Tests
         }
 
         [Fact]
+        public void Search_WithIsFullIdentical_NearCopiesStoredFirstDoNotHideAnExactCopy()
+        {
+            var dir = Pictures.NewFolder();
+            Pictures.Save(Path.Combine(dir.FullName, "shorter.png"), barWidth: 25);
+            Pictures.Save(Path.Combine(dir.FullName, "longer.png"), barWidth: 35);
+            var sub = dir.CreateSubdirectory("sub");
+            Pictures.Save(Path.Combine(sub.FullName, "a.png"));
+            Pictures.Save(Path.Combine(sub.CreateSubdirectory("sub2").FullName, "a.png"));
+
+            Assert.Equal(100, Assert.Single(Search(dir, new Settings { IsFullIdentical = true })).Similarity);
+        }
+
+        [Fact]
         public void Search_ThrowsWhenTheTokenIsCancelled()
         {
             var dir = Pictures.NewFolder();

@@ -17,15 +17,16 @@ namespace ImageComparerLib.Tests
         }
 
         /// <summary>
-        /// A light picture with a dark bar at barX and a gray disc; negative swaps light and dark.
+        /// A light picture with a dark bar at barX, barWidth wide, and a gray disc; negative swaps light
+        /// and dark.
         /// </summary>
-        public static FileInfo Save(string path, int barX = 20, bool negative = false)
+        public static FileInfo Save(string path, int barX = 20, bool negative = false, int barWidth = 30)
         {
             using (var bitmap = new Bitmap(Width, Height))
             using (var g = Graphics.FromImage(bitmap))
             {
                 g.Clear(negative ? Color.Black : Color.White);
-                g.FillRectangle(negative ? Brushes.White : Brushes.Black, barX, 10, 30, 100);
+                g.FillRectangle(negative ? Brushes.White : Brushes.Black, barX, 10, barWidth, 100);
                 g.FillEllipse(Brushes.Gray, 90, 30, 50, 50);
                 var format = Path.GetExtension(path).ToLowerInvariant() == ".bmp" ? ImageFormat.Bmp : ImageFormat.Png;
                 bitmap.Save(path, format);
