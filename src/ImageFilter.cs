@@ -29,8 +29,9 @@ namespace ImageComparerLib
 
         public bool IsValid(string extension)
         {
-            // Matching is exact and case-sensitive, so ".JPG", ".jpeg" or ".tif" are never
+            // Matching ignores case, so ".JPG" is accepted, but ".jpeg" or ".tif" are never
             // accepted even when the flag is set.
+            extension = extension.ToLowerInvariant();
             if (BMP && bmp == extension) return true;
             if (JPG && jpg == extension) return true;
             if (GIF && gif == extension) return true;

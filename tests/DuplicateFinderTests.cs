@@ -14,12 +14,12 @@ namespace ImageComparerLib.Tests
         {
             var dir = Pictures.NewFolder();
             Pictures.Save(Path.Combine(dir.FullName, "a.png"));
-            Pictures.Save(Path.Combine(dir.FullName, "a.bmp"));
+            Pictures.Save(Path.Combine(dir.FullName, "a.BMP"));
             Pictures.Save(Path.Combine(dir.FullName, "other.png"), barX: 120);
 
             var pair = Assert.Single(Search(dir, new Settings()));
             Assert.Equal(100, pair.Similarity);
-            Assert.Equal(new[] { "a.bmp", "a.png" }, new[] { pair.OriginalImage.Name, pair.DuplicateImage.Name }.OrderBy(n => n));
+            Assert.Equal(new[] { "a.BMP", "a.png" }, new[] { pair.OriginalImage.Name, pair.DuplicateImage.Name }.OrderBy(n => n));
             Assert.Equal(new uint[] { Pictures.Width, Pictures.Height, Pictures.Width, Pictures.Height },
                 new[] { pair.OWidth, pair.OHeight, pair.DWidth, pair.DHeight });
         }
@@ -46,7 +46,6 @@ namespace ImageComparerLib.Tests
             Pictures.Save(Path.Combine(dir.FullName, ".hidden.png"));
             File.SetAttributes(Pictures.Save(Path.Combine(dir.FullName, "readonly.png")).FullName, FileAttributes.ReadOnly);
             Pictures.Save(Path.Combine(dir.FullName, "a.bmp"));
-            Pictures.Save(Path.Combine(dir.FullName, "upper.PNG"));
             var settings = new Settings();
             settings.ImageFilter.BMP = false;
 
