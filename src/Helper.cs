@@ -16,9 +16,9 @@ namespace ImageComparerLib
         {
             string[] sizes = new string[] { "bytes", "KB", "MB", "GB" };
             long result = 0;
-            // Strict > means exactly 1024 stays "1024bytes"; integer division truncates, so 1536
-            // gives "1KB". Stops at GB.
-            while (fileSize > 1024 && result < sizes.Length - 1)
+            // Exactly 1024 gives "1KB"; integer division truncates, so 1536 gives "1KB". Stops
+            // at GB.
+            while (fileSize >= 1024 && result < sizes.Length - 1)
             {
                 fileSize /= 1024;
                 result++;
@@ -48,9 +48,8 @@ namespace ImageComparerLib
 
         public static string ToElapsedString(this TimeSpan ts)
         {
-            // Only the Hours component is used, so whole days are dropped: 25 hours shows as
-            // "01:00:00".
-            return string.Format("{0:D2}:{1:D2}:{2:D2}", ts.Hours, ts.Minutes, ts.Seconds);
+            // The total hours are used, so whole days are kept: 25 hours shows as "25:00:00".
+            return string.Format("{0:D2}:{1:D2}:{2:D2}", (int)ts.TotalHours, ts.Minutes, ts.Seconds);
         }
 
         public static string TrimText(this string text)

@@ -25,9 +25,9 @@ namespace ImageComparerLib.Tests
         public void Formatting_OfSizesTimesAndPaths()
         {
             Assert.Equal("1000bytes", 1000L.FormatFileSize());
-            Assert.Equal("1KB", 1536L.FormatFileSize());
+            Assert.Equal("1KB", 1024L.FormatFileSize());
             Assert.Equal("2048GB", (2048L << 30).FormatFileSize());
-            Assert.Equal("01:02:03", new TimeSpan(1, 2, 3).ToElapsedString());
+            Assert.Equal("25:00:07", new TimeSpan(25, 0, 7).ToElapsedString());
             Assert.Equal("short", "short".TrimText());
             Assert.Equal("... " + new string('b', 42), (new string('a', 10) + new string('b', 42)).TrimText());
         }
