@@ -8,9 +8,11 @@ namespace ImageComparerLib
     {
         const string bmp = ".bmp";
         const string jpg = ".jpg";
+        const string jpeg = ".jpeg";
         const string gif = ".gif";
         const string png = ".png";
         const string tiff = ".tiff";
+        const string tif = ".tif";
 
         public bool BMP { get; set; }
         public bool JPG { get; set; }
@@ -29,14 +31,14 @@ namespace ImageComparerLib
 
         public bool IsValid(string extension)
         {
-            // Matching ignores case, so ".JPG" is accepted, but ".jpeg" or ".tif" are never
-            // accepted even when the flag is set.
+            // Matching ignores case, so ".JPG" is accepted, and JPG and TIFF also take ".jpeg" and
+            // ".tif".
             extension = extension.ToLowerInvariant();
             if (BMP && bmp == extension) return true;
-            if (JPG && jpg == extension) return true;
+            if (JPG && (jpg == extension || jpeg == extension)) return true;
             if (GIF && gif == extension) return true;
             if (PNG && png == extension) return true;
-            if (TIFF && tiff == extension) return true;
+            if (TIFF && (tiff == extension || tif == extension)) return true;
             return false;
         }
     }

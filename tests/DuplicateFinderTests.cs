@@ -13,13 +13,13 @@ namespace ImageComparerLib.Tests
         public void Search_FindsThePictureSavedTwiceAsOnePairAt100()
         {
             var dir = Pictures.NewFolder();
-            Pictures.Save(Path.Combine(dir.FullName, "a.png"));
+            Pictures.Save(Path.Combine(dir.FullName, "a.jpeg"));
             Pictures.Save(Path.Combine(dir.FullName, "a.BMP"));
             Pictures.Save(Path.Combine(dir.FullName, "other.png"), barX: 120);
 
             var pair = Assert.Single(Search(dir, new Settings()));
             Assert.Equal(100, pair.Similarity);
-            Assert.Equal(new[] { "a.BMP", "a.png" }, new[] { pair.OriginalImage.Name, pair.DuplicateImage.Name }.OrderBy(n => n));
+            Assert.Equal(new[] { "a.BMP", "a.jpeg" }, new[] { pair.OriginalImage.Name, pair.DuplicateImage.Name }.OrderBy(n => n));
             Assert.Equal(new uint[] { Pictures.Width, Pictures.Height, Pictures.Width, Pictures.Height },
                 new[] { pair.OWidth, pair.OHeight, pair.DWidth, pair.DHeight });
         }
