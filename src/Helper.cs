@@ -92,8 +92,12 @@ namespace ImageComparerLib
                 const int newHeight = 12;
 
                 // A 16x12 grayscale copy keeps comparisons cheap and makes models of different
-                // images the same size.
-                Image<Gray, byte> result = new Image<Gray, byte>((System.Drawing.Bitmap)img).Resize(newWidth, newHeight, INTER.CV_INTER_LINEAR);
+                // images the same size. The full-size gray image is freed once it is shrunk.
+                Image<Gray, byte> result;
+                using (var gray = new Image<Gray, byte>((System.Drawing.Bitmap)img))
+                {
+                    result = gray.Resize(newWidth, newHeight, INTER.CV_INTER_LINEAR);
+                }
 
                 Tuple<Image<Gray, byte>, uint, uint> tuple = new Tuple<Image<Gray, byte>, uint, uint>(result, width, height);
                 return tuple;
@@ -116,6 +120,8 @@ namespace ImageComparerLib
             }
 
             float[, ,] m = results.Data;
+            // The scores are read into m, so the match image is freed here.
+            results.Dispose();
             int d1 = m.GetLength(0);
             int d2 = m.GetLength(1);
             int count = d2 * d1;

@@ -8,7 +8,7 @@ using Emgu.CV.CvEnum;
 
 namespace Emgu.CV
 {
-    public class Image<TColor, TDepth> where TColor : struct where TDepth : new()
+    public class Image<TColor, TDepth> : IDisposable where TColor : struct where TDepth : new()
     {
         /// <summary>
         /// The pixels, indexed [row, column, channel].
@@ -105,6 +105,14 @@ namespace Emgu.CV
                 }
             }
             return new Image<TColor, float>(result);
+        }
+
+        /// <summary>
+        /// Drops the pixels; Data is null afterwards.
+        /// </summary>
+        public void Dispose()
+        {
+            Data = null;
         }
 
         private double Mean(int top, int left, int height, int width)
