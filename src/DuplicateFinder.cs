@@ -106,17 +106,22 @@ namespace ImageComparerLib
             var matchedimages = from n in files
                                 select comp.Compare(n);
 
-            foreach (var img in matchedimages)
+            try
             {
-                // Cancellation is checked after each compare, so the throw skips the Stop and
-                // Clear below and the models stay in memory until the next Reset.
-                token.ThrowIfCancellationRequested();
-                if (img != null)
-                    yield return img;
+                foreach (var img in matchedimages)
+                {
+                    // Cancellation is checked after each compare; the throw, like a caller that
+                    // stops enumerating early, still runs the Stop and Clear below.
+                    token.ThrowIfCancellationRequested();
+                    if (img != null)
+                        yield return img;
+                }
             }
-
-            comp.watch.Stop();
-            comp.Clear();
+            finally
+            {
+                comp.watch.Stop();
+                comp.Clear();
+            }
         }
     }
 
