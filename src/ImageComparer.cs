@@ -16,7 +16,7 @@ namespace ImageComparerLib
     /// </summary>
     public class ImageComparer
     {
-        private List<Raw> temp;
+        private List<Raw> models;
         public Stopwatch watch;
         private uint duplicatefilecount;
         /// <summary>
@@ -53,7 +53,7 @@ namespace ImageComparerLib
 
         public ImageComparer()
         {
-            this.temp = new List<Raw>();
+            this.models = new List<Raw>();
             watch = new Stopwatch();
         }
 
@@ -90,21 +90,21 @@ namespace ImageComparerLib
             {
                 duplicatefilecount++;
                 OnDuplicatFileFound(fileinfo.FullName, duplicatefilecount);
-                var orig = new Raw() { file = fileinfo, model = refmodel, width = w, height = h };
+                var current = new Raw() { file = fileinfo, model = refmodel, width = w, height = h };
                 // Raw is a struct, so IndexOf matches by field values; a hit is overwritten with
                 // the newer file so later files compare against the latest copy, not both.
-                var index = temp.IndexOf(duplicateimage.Value);
+                var index = models.IndexOf(duplicateimage.Value);
                 if (index == -1)
-                    this.temp.Add(orig);
+                    this.models.Add(current);
                 else
-                    this.temp[index] = orig;
+                    this.models[index] = current;
 
-                return ReturnResult(duplicateimage.Value.file, fileinfo, similarity, duplicateimage.Value.width, duplicateimage.Value.height, orig.width, orig.height);
+                return ReturnResult(duplicateimage.Value.file, fileinfo, similarity, duplicateimage.Value.width, duplicateimage.Value.height, current.width, current.height);
             }
 
             // Only files with no match are added here, so a file reported as a duplicate never
             // appears twice in the list.
-            temp.Add(new Raw() { file = fileinfo, model = refmodel, width = w, height = h });
+            models.Add(new Raw() { file = fileinfo, model = refmodel, width = w, height = h });
             return null;
         }
 
@@ -114,13 +114,14 @@ namespace ImageComparerLib
         /// </summary>
         private Raw? Compare(FileInfo file, Image<Gray, Byte> refmodel, out byte similarity)
         {
-            byte similarity2 = 0;
-            Raw rr = default(Raw);
+            byte bestsimilarity = 0;
+            Raw best = default(Raw);
             object gate = new object();
-            // Iterations run concurrently, so similarity2 and rr are compared and set under a lock.
-            var result = Parallel.For(0, this.temp.Count, (i, loopState) =>
+            // Iterations run concurrently, so bestsimilarity and best are compared and set under a
+            // lock.
+            Parallel.For(0, this.models.Count, (i, loopState) =>
             {
-                Raw modelfileinfo = this.temp[i];
+                Raw modelfileinfo = this.models[i];
                 byte s = Helpers.CalculateSimilarity(modelfileinfo.model, refmodel);
                 // With IsFullIdentical only a score of exactly 100 counts; otherwise any score
                 // above 0 counts.
@@ -128,10 +129,10 @@ namespace ImageComparerLib
                 {
                     lock (gate)
                     {
-                        if (s > similarity2)
+                        if (s > bestsimilarity)
                         {
-                            rr = modelfileinfo;
-                            similarity2 = s;
+                            best = modelfileinfo;
+                            bestsimilarity = s;
                         }
                     }
                     // An accepted score above 70 stops further iterations.
@@ -142,9 +143,9 @@ namespace ImageComparerLib
                     }
                 }
             });
-            similarity = similarity2;
+            similarity = bestsimilarity;
             // Returned as Raw? so that a default Raw is not mistaken for a match.
-            return similarity2 == 0 ? (Raw?)null : rr;
+            return bestsimilarity == 0 ? (Raw?)null : best;
         }
 
         private ResultImageModel ReturnResult(FileInfo original, FileInfo duplicate, byte similarity, uint owidth, uint oheight, uint dwidth, uint dheight)
@@ -166,7 +167,7 @@ namespace ImageComparerLib
         /// </summary>
         public void Reset()
         {
-            this.temp.Clear();
+            this.models.Clear();
             duplicatefilecount = 0;
             scannedfilecount = 0;
             // Sends zero counts to listeners so progress displays are cleared before the next
@@ -210,7 +211,7 @@ namespace ImageComparerLib
         /// </summary>
         public void Clear()
         {
-            this.temp.Clear();
+            this.models.Clear();
         }
     }
 }
