@@ -15,15 +15,15 @@ namespace ImageComparerLib
         public static string FormatFileSize(this long fileSize)
         {
             string[] sizes = new string[] { "bytes", "KB", "MB", "GB" };
-            long result = 0;
+            long unit = 0;
             // Exactly 1024 gives "1KB"; integer division truncates, so 1536 gives "1KB". Stops
             // at GB.
-            while (fileSize >= 1024 && result < sizes.Length - 1)
+            while (fileSize >= 1024 && unit < sizes.Length - 1)
             {
                 fileSize /= 1024;
-                result++;
+                unit++;
             }
-            return String.Concat(fileSize, sizes[result]);
+            return String.Concat(fileSize, sizes[unit]);
         }
 
         public static System.Windows.Media.ImageSource ImageSource_FromFile(string file)
@@ -54,12 +54,12 @@ namespace ImageComparerLib
 
         public static string TrimText(this string text)
         {
-            int lngth = 42;
-            if (!string.IsNullOrEmpty(text) && text.Length > lngth)
+            int length = 42;
+            if (!string.IsNullOrEmpty(text) && text.Length > length)
             {
                 // Keeps the last 42 characters, the end of a long path, behind a "... " prefix.
-                int start = text.Length - lngth;
-                return string.Format("... {0}", text.Substring(start, lngth));
+                int start = text.Length - length;
+                return string.Format("... {0}", text.Substring(start, length));
             }
             return text;
         }
@@ -99,8 +99,7 @@ namespace ImageComparerLib
                     result = gray.Resize(newWidth, newHeight, INTER.CV_INTER_LINEAR);
                 }
 
-                Tuple<Image<Gray, byte>, uint, uint> tuple = new Tuple<Image<Gray, byte>, uint, uint>(result, width, height);
-                return tuple;
+                return new Tuple<Image<Gray, byte>, uint, uint>(result, width, height);
             }
         }
 
@@ -144,7 +143,7 @@ namespace ImageComparerLib
             if (sum < 0) return 0;
             double avg = sum / count;
             double avgPct = avg * 100;
-            if (avg > 0.9999) return (byte)100;
+            if (avg > 0.9999) return 100;
             return (byte)avgPct;
         }
 
