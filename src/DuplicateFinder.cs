@@ -31,8 +31,7 @@ namespace ImageComparerLib
                     Where(n => !n.Attributes.HasFlag(FileAttributes.System) &&
                     !n.Attributes.HasFlag(FileAttributes.Hidden) &&
                     !n.Attributes.HasFlag(FileAttributes.ReadOnly) &&
-                    settings.ImageFilter.IsValid(n.Extension)).
-                    Select(n => n);
+                    settings.ImageFilter.IsValid(n.Extension));
             }
             catch { }
             // Null only when listing the folder failed; an empty folder yields nothing and still
@@ -55,8 +54,7 @@ namespace ImageComparerLib
                         Where(n => !n.Attributes.HasFlag(FileAttributes.System) &&
                         !n.Attributes.HasFlag(FileAttributes.Temporary) &&
                         !n.Attributes.HasFlag(FileAttributes.Hidden) &&
-                        (!Settings.Protected.Contains(n.Name))).
-                        Select(n => n);
+                        (!Settings.Protected.Contains(n.Name)));
                 }
                 catch { }
                 if (folders != null)

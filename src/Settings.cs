@@ -110,8 +110,7 @@ namespace ImageComparerLib
                         using (IsolatedStorageFileStream isoStream = isoStore.OpenFile(filename, System.IO.FileMode.Open))
                         {
                             DataContractSerializer serializer = new DataContractSerializer(typeof(Settings));
-                            var obj = (Settings)serializer.ReadObject(isoStream);
-                            return obj;
+                            return (Settings)serializer.ReadObject(isoStream);
                         }
                     }
                     else
