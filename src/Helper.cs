@@ -118,20 +118,20 @@ namespace ImageComparerLib
                 return 0;
             }
 
-            float[, ,] m = results.Data;
-            // The scores are read into m, so the match image is freed here.
+            float[, ,] matches = results.Data;
+            // The scores are read into matches, so the match image is freed here.
             results.Dispose();
-            int d1 = m.GetLength(0);
-            int d2 = m.GetLength(1);
-            int count = d2 * d1;
+            int lengthy = matches.GetLength(0);
+            int lengthx = matches.GetLength(1);
+            int count = lengthx * lengthy;
 
-            if (count == 1) return CalculateSingle(m);
-            return CalculateMultiple(m, count, d2, d1);
+            if (count == 1) return CalculateSingle(matches);
+            return CalculateMultiple(matches, count, lengthx, lengthy);
         }
 
         static byte CalculateMultiple(this float[,,] matches, int count, int lengthx, int lengthy)
         {
-            double sum = 0.00f;
+            double sum = 0;
             for (int y = 0; y < lengthy; y++)
             {
                 for (int x = 0; x < lengthx; x++)
